@@ -1,0 +1,12 @@
+using FluentValidation;
+
+namespace LANBERO.Application.Web.UseCases.Passwords.Reset
+{
+    public class ResetPasswordValidation : AbstractValidator<ResetPasswordCommand>
+    {
+        public ResetPasswordValidation()
+        {
+            RuleFor(x => x.EmailAddress).NotEmpty();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace LANBERO.Application.Web.UseCases.Passwords.Specifications
+{
+    public class EmptyClass
+    {
+    }
+}
