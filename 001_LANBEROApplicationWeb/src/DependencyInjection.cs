@@ -2,16 +2,19 @@ using FluentValidation;
 using MediatR;
 using Microsoft.Extensions.DependencyInjection;
 using System.Reflection;
+using LANBERO.Application.Common;
 using LANBERO.Application.Common.Behaviours;
-using LANBERO.Application.Common.Interfaces.Services;
+using LANBERO.Application.Common.IntegrationEvents;
+using LANBERO.Application.Common.Providers;
+using LANBERO.Application.Web.Common.EventMappers;
+using LANBERO.Application.Web.Common.Services;
+using LANBERO.Domain.Services;
+using LANBERO.Domain.Web.Common.Payment;
 using LANBERO.Application.Web.Common.Events;
 using LANBERO.Application.Web.Common.Events.Handlers;
-using LANBERO.Application.Web.UseCases.Organisations.Commands.CreateOrganisation;
 using LANBERO.Domain.Common;
 using LANBERO.Domain.Entities;
-using LANBERO.Domain.Services.Messages;
 using LANBERO.Domain.Web.Events;
-using LANBERO.Shared.Constants;
 
 namespace LANBERO.Application.Web;
 
@@ -32,19 +35,27 @@ public static class DependencyInjection
         });
 
         services.AddValidatorsFromAssembly(Assembly.GetExecutingAssembly());
+        services.AddAutoMapper(Assembly.GetExecutingAssembly());
+
+        services.AddSingleton<IIntegrationEventMapper, WebApplicationIntegrationEventMapper>();
+        services.AddScoped<IntegrationEventProcessor>();
+        services.AddScoped<IJwtConfigProvider, JwtConfigProvider>();
+        services.AddScoped<IEmailSender, SmtpEmailSender>();
+        services.AddScoped<IPaymentGatewayMapper, PaymentGatewayMapper>();
+        services.AddScoped<IPaymentConfigMapper, PaymentConfigMapper>();
 
         return services;
     }
 
     /// <summary>
     /// Registers by reflection every type in this assembly that implements the generic integration
-    /// event interface.
+    /// event handler interface.
     /// </summary>
     private static void RegisterIntegrationEventHandlers(IServiceCollection services)
     {
-        // Matching uses the generic name, so any implementation of IIntegrationEvent for any
+        // Matching uses the generic name, so any implementation of IIntegrationEventHandler for any
         // argument is found.
-        var integrationType = typeof(IIntegrationEvent<>);
+        var integrationType = typeof(IIntegrationEventHandler<>);
         var types = Assembly.GetExecutingAssembly().GetTypes()
             .Where(x => x.GetInterface(integrationType.Name.ToString()) != null).ToList();
 
@@ -53,16 +64,14 @@ public static class DependencyInjection
             services.AddScoped(type);
         }
 
-        // This query is the same as the one above, so the types registered under the handler
-        // interface are the event types.
+        // This query is the same as the one above: each handler is also registered under its
+        // closed handler interface.
         var handlers = Assembly.GetExecutingAssembly().GetTypes()
             .Where(x => x.GetInterface(integrationType.Name.ToString()) != null).ToList();
 
         foreach (var type in handlers)
         {
-            // Registering an implementation against the open generic interface requires the type
-            // itself to be an open generic.
-            services.AddTransient(typeof(IIntegrationEventHandler<>), type);
+            services.AddTransient(type.GetInterface(integrationType.Name)!, type);
         }
     }
 }

@@ -51,3 +51,10 @@ public abstract class PatchRequest<T> : OrganisationRequest
 
     public required JsonPatchDocument<T> PatchDocument { get; set; }
 }
+
+/// <summary>
+/// A paginated request that is itself the MediatR request for its response.
+/// </summary>
+public abstract class PaginatedRequest<TResponse> : PaginatedRequest, IRequest<TResponse>
+{
+}

@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using Domain.Web.ValueObjects;
 using Microsoft.EntityFrameworkCore;
 using LANBERO.Application.Common;
 using LANBERO.Domain.Common;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Domain.Web.ValueObjects;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Storage;

@@ -16,12 +16,12 @@ public class OrganisationCreatedIntegrationEvent : IntegrationEvent
     /// </summary>
     public readonly string ActivationCode;
 
-    public OrganisationCreatedIntegrationEvent(Guid organisationId, string fullName, string organisationName, string email, string activationCode)
+    public OrganisationCreatedIntegrationEvent(Guid organisationId, string fullName, string organisationName, string emailAddress, string activationCode)
     {
         OrganisationId = organisationId;
         FullName = fullName;
         OrganisationName = organisationName;
-        EmailAddress = email;
+        EmailAddress = emailAddress;
         ActivationCode = activationCode;
     }
 }

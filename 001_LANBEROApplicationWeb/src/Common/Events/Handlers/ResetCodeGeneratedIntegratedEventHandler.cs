@@ -3,7 +3,6 @@ using LANBERO.Application.Web.Common.Events;
 using LANBERO.Domain.Common;
 using LANBERO.Domain.Entities;
 using LANBERO.Domain.Services;
-using LANBERO.Shared.Constants;
 using LANBERO.Shared.Enums;
 
 namespace LANBERO.Application.Web.Common.Events.Handlers

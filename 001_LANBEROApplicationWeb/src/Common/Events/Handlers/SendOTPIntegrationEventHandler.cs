@@ -8,7 +8,6 @@ using LANBERO.Domain.Common;
 using LANBERO.Domain.Entities;
 using LANBERO.Domain.Services;
 using LANBERO.Domain.Web.Entities.UserAggregate;
-using LANBERO.Shared.Constants;
 
 namespace LANBERO.Application.Web.Common.Events.Handlers
 {

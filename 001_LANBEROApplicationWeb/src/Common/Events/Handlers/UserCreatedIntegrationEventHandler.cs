@@ -1,7 +1,6 @@
 using LANBERO.Domain.Common;
 using LANBERO.Domain.Entities;
 using LANBERO.Domain.Services;
-using LANBERO.Shared.Constants;
 using LANBERO.Shared.Enums;
 
 namespace LANBERO.Application.Web.Common.Events.Handlers

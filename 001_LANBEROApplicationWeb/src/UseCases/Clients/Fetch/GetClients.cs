@@ -7,7 +7,6 @@ using LANBERO.Application.Web.UseCases.Clients.Specification;
 using LANBERO.Shared.DTOs.Clients;
 using LANBERO.Shared.Models;
 using AutoMapper;
-using LANBERO.Shared.Models.Options;
 
 namespace LANBERO.Application.Web.UseCases.Clients.Fetch;
 

@@ -31,7 +31,7 @@ namespace LANBERO.Application.Web.UseCases.Passwords.Update
 
                 if (!PasswordUtility.BCryptVerifyPassword(request.OldPassword ?? "", user?.UserAccount?.Password))
                 {
-                    throw new Common.Exceptions.ValidationException("Please provide current password and new password");
+                    throw new Application.Common.Exceptions.ValidationException("Please provide current password and new password");
                 }
 
                 user?.UpdatePassword(PasswordUtility.BCryptHashPassword(request.Password));

@@ -28,7 +28,7 @@ namespace LANBERO.Application.Web.UseCases.Passwords.VerifyReset
 
                 if (token.Expired)
                 {
-                    throw new Common.Exceptions.ValidationException("Token is not valid");
+                    throw new Application.Common.Exceptions.ValidationException("Token is not valid");
                 }
 
                 return true;

@@ -8,7 +8,6 @@ using LANBERO.Application.Common;
 using LANBERO.Shared.Enums;
 using LANBERO.Domain.Web.Entities.PlanAggregate;
 using LANBERO.Domain.Common;
-using LANBERO.Shared.Exceptions;
 
 namespace LANBERO.Application.Web.UseCases.Plans.Queries
 {

@@ -53,7 +53,7 @@ namespace LANBERO.Application.Web.UseCases.Subscriptions.Modify
                     }
                     if(newPlanHistory != null)
                     {
-                        _ = await planHistoryRepository.Add(newPlanHistory);
+                        await planHistoryRepository.Add(newPlanHistory);
                     }   
                 }
                 repository.Update(subscription);

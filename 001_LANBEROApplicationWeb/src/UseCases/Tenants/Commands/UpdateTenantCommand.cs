@@ -2,6 +2,7 @@ using FluentValidation;
 using MediatR;
 using LANBERO.Application.Common;
 using LANBERO.Application.Common.Exceptions;
+using ValidationException = LANBERO.Application.Common.Exceptions.ValidationException;
 using LANBERO.Application.Common.Requests;
 using LANBERO.Application.Web.UseCases.Tenants.Specifications;
 using LANBERO.Domain.ValueObjects;

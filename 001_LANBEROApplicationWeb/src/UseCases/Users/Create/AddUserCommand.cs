@@ -1,7 +1,6 @@
 using AutoMapper;
 using FluentValidation;
 using MediatR;
-using LANBERO.Application.Common.Dtos;
 using LANBERO.Application.Common.Requests;
 using System.Linq;
 using System.Threading.Tasks;
@@ -10,7 +9,6 @@ using LANBERO.Application.Common;
 using LANBERO.Domain.Web.Entities.UserAggregate;
 using LANBERO.Domain.Web.Entities.RoleAggregate;
 using LANBERO.Shared.Enums;
-using LANBERO.Shared.Exceptions;
 using LANBERO.Domain.Web.Events;
 using LANBERO.Domain.Common;
 using LANBERO.Domain.ValueObjects;

@@ -8,7 +8,6 @@ using LANBERO.Domain.Web.Entities;
 using LANBERO.Domain.Web.Entities.SubscriptionAggregate;
 using LANBERO.Domain.Web.Entities.UserAggregate;
 using LANBERO.Shared.DTOs;
-using LANBERO.Shared.Extensions;
 
 namespace LANBERO.Application.Web.UseCases.Users.Signup;
 

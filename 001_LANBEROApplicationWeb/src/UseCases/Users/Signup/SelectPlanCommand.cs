@@ -9,7 +9,6 @@ using LANBERO.Domain.Web.Entities.PlanAggregate;
 using LANBERO.Domain.Web.Entities.SubscriptionAggregate;
 using LANBERO.Domain.Web.Entities.UserAggregate;
 using LANBERO.Shared.Enums;
-using LANBERO.Shared.Extensions;
 
 namespace LANBERO.Application.Web.UseCases.Users.Signup;
 

@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using LANBERO.Application.Common.Specifications;
 using LANBERO.Domain.Web.Entities.UserAggregate;
-using LANBERO.Shared.Extensions;
 
 namespace LANBERO.Application.Web.UseCases.Users.Specification;
 

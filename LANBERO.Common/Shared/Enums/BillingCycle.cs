@@ -1,0 +1,7 @@
+namespace LANBERO.Shared.Enums;
+
+public enum BillingCycle
+{
+    Monthly,
+    Yearly
+}
