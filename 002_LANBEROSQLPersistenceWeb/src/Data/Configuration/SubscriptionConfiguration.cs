@@ -41,7 +41,7 @@ namespace LANBERO.SQL.Persistence.Web.Data.Configuration
             // NoAction stops SQL Server rejecting multiple cascade paths between Subscription and
             // its plan histories.
             builder.HasMany(p => p.PlanHistories).WithOne("Subscription").HasForeignKey("SubscriptionId").OnDelete(DeleteBehavior.NoAction);
-            builder.HasOne(p => p.Organisation).WithOne("Subscription").HasForeignKey<Subscription>("UserOrganisationId");
+            builder.HasOne(p => p.Organisation).WithOne("Subscription").HasForeignKey<Subscription>("OrganisationId");
         }
     }
 }

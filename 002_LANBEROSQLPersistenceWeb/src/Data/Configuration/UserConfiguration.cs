@@ -23,7 +23,7 @@ public class UserConfiguration : EntityTypeConfiguration<User>
             m.HasIndex(i => i.Address).IsUnique();
         });
 
-        builder.HasOne(p => p.Organisation).WithMany();
+        builder.HasOne(p => p.Organisation).WithMany(o => o.Users);
         builder.HasOne(o => o.UserAccount)
             .WithOne();
         builder.HasMany(m => m.UserGroups).WithOne();
