@@ -16,14 +16,6 @@ public class AccountTests : IDisposable
 
     public void Dispose() => host.Dispose();
 
-    private Task<Guid> SignUp(string email = "ann@example.com", string organisationName = "") => host.Send(new UserSignup
-    {
-        FirstName = "Ann", LastName = "Lee", Email = email, Password = "secret-1", OrganisationName = organisationName
-    });
-
-    private Task<User?> LoadUser(Guid id) => host.With(uow => uow.GetRepository<User>()
-        .SingleAsync(new GenericSpecification<User>(x => x.Id == id).AddIncludes("UserAccount", "Organisation", "UserRoles.Role")));
-
     [Fact]
     public async Task Signup_with_an_empty_field_is_refused_by_its_validator()
     {
@@ -43,7 +35,7 @@ public class AccountTests : IDisposable
             PlanName = "Free", PlanDescription = "Free plan", MonthlyCharge = 0, Currency = "EUR", YearlyCharge = 0, YearlyCurrency = "EUR"
         });
 
-        var user = (await LoadUser(await SignUp()))!;
+        var user = (await host.LoadUser(await host.SignUp()))!;
 
         Assert.Equal("Ann Lee's Organisation", user.Organisation.Name);
         Assert.Equal("Subscriber", Assert.Single(user.UserRoles).Role.Name);
@@ -67,7 +59,7 @@ public class AccountTests : IDisposable
     [Fact]
     public async Task Signup_names_the_organisation_it_is_given_and_subscribes_nothing_without_a_free_plan()
     {
-        var user = (await LoadUser(await SignUp(organisationName: "Acme")))!;
+        var user = (await host.LoadUser(await host.SignUp(organisationName: "Acme")))!;
 
         Assert.Equal("Acme", user.Organisation.Name);
         Assert.Equal(0, await host.With(uow => uow.GetRepository<Subscription>().Count()));
@@ -76,7 +68,7 @@ public class AccountTests : IDisposable
     [Fact]
     public async Task Adding_a_user_resolves_known_roles_and_sends_the_welcome_email()
     {
-        var admin = (await LoadUser(await SignUp()))!;
+        var admin = (await host.LoadUser(await host.SignUp()))!;
 
         var id = await host.Send(new AddUserCommand
         {
@@ -84,7 +76,7 @@ public class AccountTests : IDisposable
             Roles = ["Admin", "NoSuchRole"]
         });
 
-        var user = (await LoadUser(id))!;
+        var user = (await host.LoadUser(id))!;
         Assert.Equal(admin.Organisation.Id, user.Organisation.Id);
         Assert.Equal("Admin", Assert.Single(user.UserRoles).Role.Name);
 
@@ -98,7 +90,7 @@ public class AccountTests : IDisposable
     [Fact]
     public async Task A_reset_request_stores_a_token_and_sends_the_reset_email_once()
     {
-        var userId = await SignUp();
+        var userId = await host.SignUp();
         await host.ProcessOutbox();
 
         Assert.True(await host.Send(new ResetPasswordCommand { EmailAddress = "ann@example.com" }));

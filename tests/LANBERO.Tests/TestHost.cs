@@ -4,8 +4,11 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using LANBERO.Application.Common;
 using LANBERO.Application.Common.IntegrationEvents;
+using LANBERO.Application.Common.Specifications;
 using LANBERO.Application.Web;
 using LANBERO.Application.Web.Common.Services;
+using LANBERO.Application.Web.UseCases.Users.Signup;
+using LANBERO.Domain.Web.Entities.UserAggregate;
 using LANBERO.SQL.Persistence.Web;
 using LANBERO.SQL.Persistence.Web.Common;
 
@@ -51,6 +54,32 @@ public sealed class TestHost : IDisposable
     {
         using var scope = provider.CreateScope();
         await scope.ServiceProvider.GetRequiredService<IMediator>().Send(request);
+    }
+
+    public async Task Publish(INotification notification)
+    {
+        using var scope = provider.CreateScope();
+        await scope.ServiceProvider.GetRequiredService<IPublisher>().Publish(notification);
+    }
+
+    public Task<Guid> SignUp(string email = "ann@example.com", string organisationName = "") => Send(new UserSignup
+    {
+        FirstName = "Ann", LastName = "Lee", Email = email, Password = "secret-1", OrganisationName = organisationName
+    });
+
+    /// <summary>
+    /// The user with account, organisation and roles, as stored.
+    /// </summary>
+    public Task<User?> LoadUser(Guid id) => With(uow => uow.GetRepository<User>()
+        .SingleAsync(new GenericSpecification<User>(x => x.Id == id).AddIncludes("UserAccount", "Organisation", "UserRoles.Role")));
+
+    /// <summary>
+    /// Runs SQL whose values go as parameters.
+    /// </summary>
+    public async Task Sql(FormattableString sql)
+    {
+        using var scope = provider.CreateScope();
+        await scope.ServiceProvider.GetRequiredService<DbContextBase>().Database.ExecuteSqlInterpolatedAsync(sql);
     }
 
     /// <summary>
