@@ -5,7 +5,6 @@ using LANBERO.Application.Web.UseCases.Clients.Fetch;
 using LANBERO.Application.Web.UseCases.Plans.Create;
 using LANBERO.Application.Web.UseCases.Tenants.Commands;
 using LANBERO.Application.Web.UseCases.Tenants.Queries;
-using LANBERO.Application.Web.UseCases.Users.Signup;
 using LANBERO.Domain.Web.Entities;
 using LANBERO.Shared.DTOs.Clients;
 using LANBERO.Shared.DTOs.Tenants;
@@ -24,12 +23,8 @@ public class ClientTests : IDisposable
 
     private async Task<(Guid UserId, Guid OrgId)> SignUp()
     {
-        var userId = await host.Send(new UserSignup
-        {
-            FirstName = "Ann", LastName = "Lee", Email = "ann@example.com", Password = "secret-1", OrganisationName = "Acme"
-        });
-        var organisation = await host.With(uow => uow.GetRepository<UserOrganisation>().SingleAsync(x => x.Users.Any(u => u.Id == userId)));
-        return (userId, organisation!.Id);
+        var user = (await host.LoadUser(await host.SignUp(organisationName: "Acme")))!;
+        return (user.Id, user.Organisation.Id);
     }
 
     private static AddClient NewClient((Guid UserId, Guid OrgId) parent, string name) => new()

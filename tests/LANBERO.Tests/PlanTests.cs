@@ -45,6 +45,7 @@ public class PlanTests : IDisposable
         var stored = await host.With(uow => uow.GetRepository<Plan>().SingleAsync(plan.Id));
         Assert.Equal(("Basic+", "More", 12m, "GBP", false),
             (stored!.Name, stored.Description, stored.MonthlyPrice.Amount, stored.YearlyPrice.Currency, stored.IsPublic));
+        await Assert.ThrowsAsync<InvalidOperationException>(() => AddPlan("Basic+"));
     }
 
     [Fact]

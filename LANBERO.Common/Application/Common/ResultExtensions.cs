@@ -3,14 +3,15 @@ using LANBERO.Domain.ValueObjects;
 namespace LANBERO.Application.Common;
 
 /// <summary>
-/// Saves the unit of work and wraps the outcome: a failed save gives a failed result.
+/// Saves the unit of work and wraps the outcome. A failed save throws with its message, so a caller
+/// never goes on as if its changes were stored.
 /// </summary>
 public static class ResultExtensions
 {
     public static async Task<Result> For(this ResultFactory factory, IUnitOfWork unitOfWork)
     {
-        var saved = await unitOfWork.SaveChangesAsync();
-        return saved.IsSuccess ? Result.Success() : Result.Failure(saved.Error!, saved.Code);
+        await unitOfWork.GetResult();
+        return Result.Success();
     }
 
     public static Task<Result<T>> For<T>(this ResultFactory factory, IUnitOfWork unitOfWork, T value) =>
@@ -18,8 +19,8 @@ public static class ResultExtensions
 
     public static async Task<Result<T>> For<T>(this ResultFactory<T> factory, IUnitOfWork unitOfWork, T value)
     {
-        var saved = await unitOfWork.SaveChangesAsync();
-        return saved.IsSuccess ? Result<T>.Success(value) : Result<T>.Failure(saved.Error!, saved.Code);
+        await unitOfWork.GetResult();
+        return Result<T>.Success(value);
     }
 
     /// <summary>
