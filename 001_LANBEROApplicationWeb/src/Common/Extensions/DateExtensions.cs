@@ -27,7 +27,7 @@ public static class DateExtensions
 
         if (cycle == BillingCycle.Yearly)
         {
-            startDate = startDate.AddMonths(12);
+            startDate = startDate.AddMonths(11);
         }
 
         // Caps the day at the month's length, so day 31 in February gives 28 or 29.

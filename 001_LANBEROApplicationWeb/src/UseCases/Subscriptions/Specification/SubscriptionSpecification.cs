@@ -4,7 +4,7 @@ using LANBERO.Domain.Web.Entities.SubscriptionAggregate;
 namespace LANBERO.Application.Web.UseCases.Subscriptions.Specification
 {
     /// <summary>
-    /// Loads subscriptions with their Plan navigation included so mapping can read it.
+    /// Loads subscriptions with their Plan and current plan history included so mapping can read them.
     /// </summary>
     public class SubscriptionSpecification : BaseSpecification<Subscription>
     {
@@ -25,6 +25,7 @@ namespace LANBERO.Application.Web.UseCases.Subscriptions.Specification
         private void Include()
         {
             AddInclude(nameof(Subscription.Plan));
+            AddInclude(nameof(Subscription.CurrentPlanHistory));
         }
     }
 }
