@@ -78,6 +78,7 @@ public class Subscription : DomainEntity
     public void SetActivePlanHistory(PlanHistory planHistory)
     {
         CurrentPlanHistory = planHistory;
+        BillingCycle = planHistory.BillingCycle;
         if (!PlanHistories.Contains(planHistory))
         {
             PlanHistories.Add(planHistory);
