@@ -94,4 +94,58 @@ public class PaymentTests : IDisposable
         var summary = await host.Send(new GetPaymentSummaryQuery { OrgId = user.Organisation.Id, SessionId = sessionId });
         Assert.Equal((BillingCycle.Yearly, 100m), (summary.BillingCycle, summary.Price));
     }
+
+    [Fact]
+    public async Task A_completed_payment_upgrades_the_subscription_and_a_pending_one_does_not()
+    {
+        await host.AddPlan("Free", 0, 0);
+        var business = await host.AddPlan("Business", 20, 200);
+        var user = await host.SignUp();
+        var configId = await AddStripeConfig();
+
+        var reference = await host.Send(Payment(user, business, configId, isPending: true));
+        Assert.StartsWith("PAY", reference);
+        Assert.Equal(["Free Monthly 0 open"], (await host.Subscription(user.Organisation.Id)).Histories());
+
+        await host.Send(Payment(user, business, configId, isPending: false));
+
+        var subscription = await host.Subscription(user.Organisation.Id);
+        Assert.Equal("Business", subscription.Plan.Name);
+        Assert.Equal(["Free Monthly 0 ended", "Business Monthly 20 open"], subscription.Histories());
+        Assert.Equal(20m, (await host.Send(new GetSubscriptionQuery { Id = subscription.Id })).SubscriptionFees);
+        var payments = await host.With(uow => uow.GetRepository<Payment>().Find(new GenericSpecification<Payment>(x => true).AddIncludes("PaymentConfig")));
+        Assert.All(payments, p => Assert.Equal("Stripe", p.PaymentConfig!.Name));
+    }
+
+    [Fact]
+    public async Task A_second_upgrade_of_the_same_subscription_ends_the_first()
+    {
+        await host.AddPlan("Free", 0, 0);
+        var pro = await host.AddPlan("Pro", 10, 100);
+        var business = await host.AddPlan("Business", 20, 200);
+        var user = await host.SignUp();
+        var configId = await AddStripeConfig();
+
+        await host.Send(Payment(user, pro, configId, isPending: false));
+        await host.Send(Payment(user, business, configId, isPending: false));
+        await host.Send(Payment(user, business, configId, isPending: false));
+
+        var subscription = await host.Subscription(user.Organisation.Id);
+        Assert.Equal(["Free Monthly 0 ended", "Pro Monthly 10 ended", "Business Monthly 20 open"], subscription.Histories());
+        Assert.Equal(subscription.PlanHistories.Single(h => h.EndDate is null).Id, subscription.CurrentPlanHistory!.Id);
+    }
+
+    private async Task<Guid> AddStripeConfig()
+    {
+        await host.Send(new AddConfigCommand
+        {
+            PaymentGateway = new PaymentGateway { Name = "Stripe", Description = "Card payments", GatewayType = "StripeGateway", Settings = new() { ["PublishableKey"] = "pk_test" } }
+        });
+        return (await host.With(uow => uow.GetRepository<PaymentConfig>().SingleAsync(x => true)))!.Id;
+    }
+
+    private static AddPayment Payment(User user, Guid planId, Guid configId, bool isPending) => new()
+    {
+        Charge = 20, Currency = "EUR", UserId = user.Id, PlanId = planId, IsPending = isPending, BillingCycle = BillingCycle.Monthly, PaymentConfigId = configId
+    };
 }

@@ -37,7 +37,7 @@ namespace LANBERO.Application.Web.UseCases.Subscriptions.Modify
                 var subscription = request.Payment.Subscription;
                 // Fetches the subscription's plan record ordered newest first; a missing record
                 // stops the upgrade at the guard.
-                var currentPlanHistory = await planHistoryRepository.SingleAsync(new GetCurrentPlanHistorySpecification(subscription.Id));
+                var currentPlanHistory = await planHistoryRepository.FirstAsync(new GetCurrentPlanHistorySpecification(subscription.Id));
                 Guard.Against.Null(currentPlanHistory);
                 // Changes the subscription's plan and returns the plan record that represents it.
                 var newPlanHistory = subscription.SetCurrentPlan(request.Payment.Plan);
@@ -54,6 +54,7 @@ namespace LANBERO.Application.Web.UseCases.Subscriptions.Modify
                     if(newPlanHistory != null)
                     {
                         await planHistoryRepository.Add(newPlanHistory);
+                        subscription.SetActivePlanHistory(newPlanHistory);
                     }   
                 }
                 repository.Update(subscription);
