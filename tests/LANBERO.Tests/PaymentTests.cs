@@ -135,6 +135,31 @@ public class PaymentTests : IDisposable
         Assert.Equal(subscription.PlanHistories.Single(h => h.EndDate is null).Id, subscription.CurrentPlanHistory!.Id);
     }
 
+    [Fact]
+    public async Task A_gateway_configuration_is_stored_and_read_back_as_the_default()
+    {
+        await AddStripeConfig();
+
+        var gateway = await host.Send(new GetDefaultConfigQuery());
+
+        Assert.Equal(("Stripe", "Card payments", "StripeGateway"), (gateway.Name, gateway.Description, gateway.GatewayType));
+        Assert.Equal("pk_test", gateway.Settings["PublishableKey"]);
+    }
+
+    [Fact]
+    public async Task A_payment_item_is_stored_with_its_configuration_rows()
+    {
+        await host.Send(new CreatePaymentItem
+        {
+            Name = "Card", PaymentType = PaymentType.Card, IsActive = true,
+            PaymentConfig = new BasePayment { Settings = new() { ["Currency"] = "EUR", ["Capture"] = "auto" } }
+        });
+
+        var item = await host.With(uow => uow.GetRepository<PaymentItem>().SingleAsync(new GenericSpecification<PaymentItem>(x => true).AddIncludes("Config")));
+        Assert.Equal(("Card", PaymentType.Card), (item!.Name, item.PaymentType));
+        Assert.Equal(["Capture=auto", "Currency=EUR"], item.Config.Select(c => $"{c.Key}={c.Value}").Order());
+    }
+
     private async Task<Guid> AddStripeConfig()
     {
         await host.Send(new AddConfigCommand

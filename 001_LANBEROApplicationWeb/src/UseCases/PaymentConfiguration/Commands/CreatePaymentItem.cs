@@ -35,7 +35,7 @@ namespace LANBERO.Application.Web.UseCases.PaymentConfiguration.Commands
 
                 var paymentConfig = paymentMapper.Map(request.PaymentConfig);
 
-                var paymentItem = PaymentItem.Create(request.Name, request.PaymentType, null);
+                var paymentItem = PaymentItem.Create(request.Name, request.PaymentType, paymentConfig);
 
                 await repository.Add(paymentItem);
 
