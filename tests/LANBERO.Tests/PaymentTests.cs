@@ -33,7 +33,7 @@ public class PaymentTests : IDisposable
     private async Task<(User User, Guid SessionId)> ChoosePro(BillingCycle cycle = BillingCycle.Monthly)
     {
         var pro = await host.AddPlan("Pro", 10, 100);
-        var user = await host.SignUp();
+        var user = await host.SignUpUser();
         return (user, await host.Send(new SelectPlanCommand { OrgId = user.Organisation.Id, PlanId = pro, Cycle = cycle }));
     }
 
@@ -100,7 +100,7 @@ public class PaymentTests : IDisposable
     {
         await host.AddPlan("Free", 0, 0);
         var business = await host.AddPlan("Business", 20, 200);
-        var user = await host.SignUp();
+        var user = await host.SignUpUser();
         var configId = await AddStripeConfig();
 
         var reference = await host.Send(Payment(user, business, configId, isPending: true));
@@ -123,7 +123,7 @@ public class PaymentTests : IDisposable
         await host.AddPlan("Free", 0, 0);
         var pro = await host.AddPlan("Pro", 10, 100);
         var business = await host.AddPlan("Business", 20, 200);
-        var user = await host.SignUp();
+        var user = await host.SignUpUser();
         var configId = await AddStripeConfig();
 
         await host.Send(Payment(user, pro, configId, isPending: false));

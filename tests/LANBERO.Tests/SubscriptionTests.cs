@@ -23,11 +23,8 @@ internal static class Steps
             PlanName = name, PlanDescription = name + " plan", MonthlyCharge = monthly, Currency = "EUR", YearlyCharge = yearly, YearlyCurrency = "EUR"
         })).Id;
 
-    public static async Task<User> SignUp(this TestHost host, string email = "ann@example.com")
-    {
-        var id = await host.Send(new UserSignup { FirstName = "Ann", LastName = "Lee", Email = email, Password = "secret-1", OrganisationName = "Acme" });
-        return (await host.With(uow => uow.GetRepository<User>().SingleAsync(new GenericSpecification<User>(x => x.Id == id).AddIncludes("Organisation"))))!;
-    }
+    public static async Task<User> SignUpUser(this TestHost host, string email = "ann@example.com") =>
+        (await host.LoadUser(await host.SignUp(email, "Acme")))!;
 
     public static async Task<Subscription> Subscription(this TestHost host, Guid orgId) =>
         (await host.With(uow => uow.GetRepository<Subscription>().SingleAsync(new GenericSpecification<Subscription>(x => x.Organisation.Id == orgId)
@@ -80,7 +77,7 @@ public class SubscriptionTests : IDisposable
     {
         var pro = await host.AddPlan("Pro", 10, 100);
         var business = await host.AddPlan("Business", 20, 200);
-        var orgId = (await host.SignUp()).Organisation.Id;
+        var orgId = (await host.SignUpUser()).Organisation.Id;
 
         var id = await host.Send(new SelectPlanCommand { OrgId = orgId, PlanId = pro, Cycle = BillingCycle.Monthly });
         Assert.Equal(["Pro Monthly 10 open"], (await host.Subscription(orgId)).Histories());
@@ -96,14 +93,14 @@ public class SubscriptionTests : IDisposable
     public async Task The_payment_summary_shows_the_chosen_plan_and_price_to_its_own_organisation_only()
     {
         var pro = await host.AddPlan("Pro", 10, 100);
-        var orgId = (await host.SignUp()).Organisation.Id;
+        var orgId = (await host.SignUpUser()).Organisation.Id;
         var sessionId = await host.Send(new SelectPlanCommand { OrgId = orgId, PlanId = pro, Cycle = BillingCycle.Yearly });
 
         var summary = await host.Send(new GetPaymentSummaryQuery { OrgId = orgId, SessionId = sessionId });
 
         Assert.Equal(("Pro", "Pro plan", "Acme", 100m, "EUR", BillingCycle.Yearly, pro, sessionId),
             (summary.Title, summary.Description, summary.Organisation, summary.Price, summary.Currency, summary.BillingCycle, summary.PlanId, summary.Sessionid));
-        var otherOrgId = (await host.SignUp("bo@example.com")).Organisation.Id;
+        var otherOrgId = (await host.SignUpUser("bo@example.com")).Organisation.Id;
         var error = await Assert.ThrowsAsync<Exception>(() => host.Send(new GetPaymentSummaryQuery { OrgId = otherOrgId, SessionId = sessionId }));
         Assert.Equal("No subscription found", error.Message);
     }
@@ -112,9 +109,9 @@ public class SubscriptionTests : IDisposable
     public async Task Subscriptions_are_read_one_by_id_by_page_and_for_a_member_of_the_organisation()
     {
         var pro = await host.AddPlan("Pro", 10, 100);
-        var user = await host.SignUp();
+        var user = await host.SignUpUser();
         var id = await host.Send(new SelectPlanCommand { OrgId = user.Organisation.Id, PlanId = pro, Cycle = BillingCycle.Monthly });
-        var other = await host.SignUp("bo@example.com");
+        var other = await host.SignUpUser("bo@example.com");
         await host.Send(new SelectPlanCommand { OrgId = other.Organisation.Id, PlanId = pro, Cycle = BillingCycle.Yearly });
 
         var one = await host.Send(new GetSubscriptionQuery { Id = id });
