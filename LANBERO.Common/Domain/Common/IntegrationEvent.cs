@@ -8,10 +8,6 @@ public abstract class IntegrationEvent
     public Guid Id { get; init; } = Guid.NewGuid();
 }
 
-public interface IIntegrationEvent<T>
-{
-}
-
 public interface IIntegrationEventHandler<TEvent> where TEvent : IntegrationEvent
 {
     Task HandleAsync(TEvent @event);

@@ -22,8 +22,6 @@ public class Result
     public static ResultFactory GetResult { get; } = new();
 
     public static Result Success() => new(true, null, 0);
-
-    public static Result Failure(string error, int code = 0) => new(false, error, code);
 }
 
 public class Result<T> : Result
@@ -44,7 +42,7 @@ public class Result<T> : Result
 
     public static Result<T> Success(T value) => new(true, value, null, 0);
 
-    public static new Result<T> Failure(string error, int code = 0) => new(false, default!, error, code);
+    public static Result<T> Failure(string error, int code = 0) => new(false, default!, error, code);
 }
 
 public sealed class ResultFactory
