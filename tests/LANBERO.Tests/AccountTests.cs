@@ -1,6 +1,5 @@
 using FluentValidation;
 using LANBERO.Application.Web.UseCases.Passwords.Reset;
-using LANBERO.Application.Web.UseCases.Plans.Create;
 using LANBERO.Application.Web.UseCases.Users.Create;
 using LANBERO.Application.Web.UseCases.Users.Signup;
 using LANBERO.Application.Common.Specifications;
@@ -30,10 +29,7 @@ public class AccountTests : IDisposable
     [Fact]
     public async Task Signup_creates_the_organisation_subscribes_it_to_the_free_plan_and_sends_the_activation_email()
     {
-        await host.Send(new AddPlanCommand
-        {
-            PlanName = "Free", PlanDescription = "Free plan", MonthlyCharge = 0, Currency = "EUR", YearlyCharge = 0, YearlyCurrency = "EUR"
-        });
+        await host.AddPlan("Free", 0, 0);
 
         var user = (await host.LoadUser(await host.SignUp()))!;
 

@@ -2,7 +2,6 @@ using LANBERO.Application.Common.Exceptions;
 using LANBERO.Application.Common.Specifications;
 using LANBERO.Application.Web.UseCases.Clients.Create;
 using LANBERO.Application.Web.UseCases.Clients.Fetch;
-using LANBERO.Application.Web.UseCases.Plans.Create;
 using LANBERO.Application.Web.UseCases.Tenants.Commands;
 using LANBERO.Application.Web.UseCases.Tenants.Queries;
 using LANBERO.Domain.Web.Entities;
@@ -76,10 +75,7 @@ public class ClientTests : IDisposable
     [Fact]
     public async Task A_tenant_is_read_with_its_plan_and_admin_and_its_name_and_external_id_change()
     {
-        await host.Send(new AddPlanCommand
-        {
-            PlanName = "Free", PlanDescription = "Free plan", MonthlyCharge = 0, Currency = "EUR", YearlyCharge = 0, YearlyCurrency = "EUR"
-        });
+        await host.AddPlan("Free", 0, 0);
         var (userId, orgId) = await SignUp();
 
         var tenant = await host.Send(new GetTenantQuery { TenantId = orgId });
@@ -124,19 +120,13 @@ public class ClientTests : IDisposable
         var admin = NewClient(parent, "Root");
         admin.OrganisationType = OrganisationTypeId.Admin;
 
-        await AssertRefused(() => host.Send(admin), nameof(AddClient.OrganisationType));
-        await AssertRefused(() => host.Send(new GetClientQuery()), nameof(GetClientQuery.ClientId));
-        await AssertRefused(() => host.Send(new GetTenantQuery { TenantId = Guid.Empty }), nameof(GetTenantQuery.TenantId));
-        await AssertRefused(() => host.Send(new UpdateTenantCommand
+        await TestHost.AssertRefused(() => host.Send(admin), nameof(AddClient.OrganisationType));
+        await TestHost.AssertRefused(() => host.Send(new GetClientQuery()), nameof(GetClientQuery.ClientId));
+        await TestHost.AssertRefused(() => host.Send(new GetTenantQuery { TenantId = Guid.Empty }), nameof(GetTenantQuery.TenantId));
+        await TestHost.AssertRefused(() => host.Send(new UpdateTenantCommand
         {
             Tenant = new TenantDTO { Id = parent.OrgId, Admin = new() { FirstName = "", LastName = "Lee", Email = "ann@example.com" } }
         }), "Tenant.Admin.FirstName");
         Assert.Equal(1, await host.With(uow => uow.GetRepository<UserOrganisation>().Count()));
-    }
-
-    private static async Task AssertRefused(Func<Task> send, string property)
-    {
-        var error = await Assert.ThrowsAsync<FluentValidation.ValidationException>(send);
-        Assert.Equal(property, Assert.Single(error.Errors).PropertyName);
     }
 }

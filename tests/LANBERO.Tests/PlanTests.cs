@@ -129,17 +129,11 @@ public class PlanTests : IDisposable
         var plan = await AddPlan("Basic");
         plan.MonthlyCurrency = "EURO";
 
-        await AssertRefused(() => AddPlan(""), nameof(AddPlanCommand.PlanName));
-        await AssertRefused(() => host.Send(new UpdatePlanCommand { PlanDTO = plan }), "PlanDTO.MonthlyCurrency");
-        await AssertRefused(() => host.Send(new GetPlanQuery()), nameof(GetPlanQuery.PlanId));
-        await AssertRefused(() => host.Send(new GetPlansQuery { PageNumber = 0 }), nameof(GetPlansQuery.PageNumber));
-        await AssertRefused(() => host.Send(new GetPricingQuery()), nameof(GetPricingQuery.PlanId));
+        await TestHost.AssertRefused(() => AddPlan(""), nameof(AddPlanCommand.PlanName));
+        await TestHost.AssertRefused(() => host.Send(new UpdatePlanCommand { PlanDTO = plan }), "PlanDTO.MonthlyCurrency");
+        await TestHost.AssertRefused(() => host.Send(new GetPlanQuery()), nameof(GetPlanQuery.PlanId));
+        await TestHost.AssertRefused(() => host.Send(new GetPlansQuery { PageNumber = 0 }), nameof(GetPlansQuery.PageNumber));
+        await TestHost.AssertRefused(() => host.Send(new GetPricingQuery()), nameof(GetPricingQuery.PlanId));
         Assert.Equal("EUR", (await host.Send(new GetPlanQuery { PlanId = plan.Id })).MonthlyCurrency);
-    }
-
-    private static async Task AssertRefused(Func<Task> send, string property)
-    {
-        var error = await Assert.ThrowsAsync<FluentValidation.ValidationException>(send);
-        Assert.Equal(property, Assert.Single(error.Errors).PropertyName);
     }
 }

@@ -103,6 +103,15 @@ public sealed class TestHost : IDisposable
     public List<string> Mails() => Directory.GetFiles(MailFolder, "*.eml")
         .Select(f => File.ReadAllText(f).Replace("=\r\n", "").Replace("=3D", "=")).ToList();
 
+    /// <summary>
+    /// The request is refused by its validator, on the one property named.
+    /// </summary>
+    public static async Task AssertRefused(Func<Task> send, string property)
+    {
+        var error = await Assert.ThrowsAsync<FluentValidation.ValidationException>(send);
+        Assert.Equal(property, Assert.Single(error.Errors).PropertyName);
+    }
+
     public void Dispose()
     {
         provider.Dispose();
