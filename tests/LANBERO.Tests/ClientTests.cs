@@ -106,6 +106,8 @@ public class ClientTests : IDisposable
     public async Task Unknown_client_and_tenant_ids_are_refused()
     {
         await Assert.ThrowsAsync<NotFoundException>(() => host.Send(new GetClientQuery { ClientId = Guid.NewGuid() }));
+        await Assert.ThrowsAsync<NotFoundException>(() => Add((Guid.NewGuid(), Guid.NewGuid()), "Orphan"));
+        Assert.Equal(0, await host.With(uow => uow.GetRepository<UserOrganisation>().Count()));
         var error = await Assert.ThrowsAsync<Application.Common.Exceptions.ValidationException>(() => host.Send(new UpdateTenantCommand
         {
             Tenant = new TenantDTO { Id = Guid.NewGuid(), Admin = new() { FirstName = "Ann", LastName = "Lee", Email = "ann@example.com" } }

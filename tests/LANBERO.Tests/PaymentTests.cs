@@ -136,9 +136,10 @@ public class PaymentTests : IDisposable
     }
 
     [Fact]
-    public async Task A_gateway_configuration_is_stored_and_read_back_as_the_default()
+    public async Task The_first_gateway_configuration_stored_is_read_back_as_the_default()
     {
         await AddStripeConfig();
+        await host.Send(new AddConfigCommand { PaymentGateway = new PaymentGateway { Name = "Adyen", GatewayType = "AdyenGateway", Settings = new() } });
 
         var gateway = await host.Send(new GetDefaultConfigQuery());
 

@@ -78,6 +78,7 @@ public class PersistenceTests : IDisposable
 
         Assert.False(result.IsSuccess);
         Assert.Contains("UNIQUE", result.Error);
+        Assert.Equal(1010, result.Code);
         Assert.Throws<InvalidOperationException>(() => result.Value);
     }
 

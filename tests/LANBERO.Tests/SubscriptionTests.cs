@@ -56,6 +56,7 @@ public class SubscriptionTests : IDisposable
         Assert.Equal(id, subscription.Id);
         Assert.Equal(("Pro", BillingCycle.Yearly, true), (subscription.Plan.Name, subscription.BillingCycle, subscription.RequiresSetup));
         Assert.Equal(["Pro Yearly 100 open"], subscription.Histories());
+        Assert.Equal(subscription.PlanHistories[0].Id, subscription.CurrentPlanHistory?.Id);
         Assert.Equal(start.Day, subscription.PlanHistories[0].RenewalDay);
     }
 
@@ -87,6 +88,22 @@ public class SubscriptionTests : IDisposable
         Assert.Equal(("Business", BillingCycle.Yearly), (subscription.Plan.Name, subscription.BillingCycle));
         Assert.Equal(["Business Yearly 200 open"], subscription.Histories());
         Assert.Equal(subscription.CurrentPlanHistory!.Id, subscription.PlanHistories[0].Id);
+    }
+
+    [Fact]
+    public async Task A_paid_plan_chosen_after_signing_up_on_the_free_plan_rewrites_its_one_history()
+    {
+        await host.AddPlan("Free", 0, 0);
+        var pro = await host.AddPlan("Pro", 10, 100);
+        var orgId = (await host.SignUpUser()).Organisation.Id;
+        var subscription = await host.Subscription(orgId);
+        Assert.Equal(Assert.Single(subscription.PlanHistories).Id, subscription.CurrentPlanHistory?.Id);
+
+        var sessionId = await host.Send(new SelectPlanCommand { OrgId = orgId, PlanId = pro, Cycle = BillingCycle.Yearly });
+
+        Assert.Equal(["Pro Yearly 100 open"], (await host.Subscription(orgId)).Histories());
+        var summary = await host.Send(new GetPaymentSummaryQuery { OrgId = orgId, SessionId = sessionId });
+        Assert.Equal((100m, "EUR"), (summary.Price, summary.Currency));
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using System.Collections;
 using Microsoft.Data.SqlClient;
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Storage;
 using LANBERO.Application.Common;
@@ -137,9 +138,11 @@ public class UnitOfWork(DbContextBase dbContext) : IUnitOfWork
 
     private bool IsDuplicateKeyViolation(DbUpdateException ex)
     {
-        // SQL Server duplicate key error code
+        // SQL Server duplicate key error codes, and SQLite's unique and primary key constraint codes
         return ex.InnerException is SqlException sqlEx &&
-               (sqlEx.Number == 2627 || sqlEx.Number == 2601);
+               (sqlEx.Number == 2627 || sqlEx.Number == 2601) ||
+               ex.InnerException is SqliteException sqliteEx &&
+               (sqliteEx.SqliteExtendedErrorCode == 2067 || sqliteEx.SqliteExtendedErrorCode == 1555);
     }
 
     /// <summary>

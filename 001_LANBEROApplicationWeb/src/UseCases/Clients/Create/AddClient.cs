@@ -2,6 +2,7 @@ using AutoMapper;
 using FluentValidation;
 using MediatR;
 using LANBERO.Application.Common;
+using LANBERO.Application.Common.Exceptions;
 using LANBERO.Domain.Common;
 using LANBERO.Domain.ValueObjects;
 using LANBERO.Domain.Web.Entities;
@@ -38,9 +39,8 @@ public class AddClient : OrganisationRequest, IRequest<ClientDTO>
 
         public async Task<ClientDTO> Handle(AddClient request, CancellationToken cancellationToken)
         {
-            // SingleAsync throws when the parent organisation does not exist or matches more than
-            // once, so nothing is created for an unknown OrgId.
-            var parentOrganisation = await repository.SingleAsync(x => x.Id == request.OrgId);
+            // An unknown OrgId is refused before anything is built, so nothing is created for it.
+            var parentOrganisation = await repository.SingleAsync(x => x.Id == request.OrgId) ?? throw new NotFoundException();
             var clientOrganisation = new UserOrganisation(request.OrganisationName, new List<User>());
             // Type and parent are set before the admin user is built, so the user is attached to
             // an organisation that already has them.

@@ -53,12 +53,17 @@ public class AddSubscription : IRequest<Guid>
 
             await repository.Add(subscription);
 
-            // Subscription and history are only added here; both are committed together by the
-            // unit of work below.
             if (planHistory != null) await planHistoryRepository.Add(planHistory);
 
-            // Saves through the unit of work and yields the new subscription id.
+            // Saves through the unit of work and yields the new subscription id. The history is
+            // made current in a second save, since one save cannot insert both while each refers
+            // to the other.
             Result<Guid> result = await Result<Guid>.GetResult.For(unitOfWork, subscription.Id);
+            if (planHistory != null)
+            {
+                subscription.SetActivePlanHistory(planHistory);
+                await Result.GetResult.For(unitOfWork);
+            }
 
             return result.Value;
         }

@@ -20,7 +20,7 @@ namespace LANBERO.Application.Web.UseCases.PaymentConfigUseCase.Queries.GetDefau
 
             protected async override Task<PaymentGateway> HandleRequest(GetDefaultConfigQuery request, CancellationToken cancellationToken)
             {
-                var config = await repository.SingleAsync(x =>  true);
+                var config = await repository.FirstAsync(x =>  true);
 
                 if (config == null)
                 {
