@@ -1,4 +1,5 @@
 using FluentValidation;
+using LANBERO.Application.Web.UseCases.Clients.Create;
 using LANBERO.Application.Web.UseCases.Passwords.Reset;
 using LANBERO.Application.Web.UseCases.Users.Create;
 using LANBERO.Application.Web.UseCases.Users.Signup;
@@ -24,6 +25,28 @@ public class AccountTests : IDisposable
         }));
 
         Assert.Contains(error.Errors, e => e.PropertyName == nameof(UserSignup.FirstName));
+    }
+
+    [Fact]
+    public async Task A_malformed_email_is_refused_by_signup_adding_a_user_and_adding_a_client()
+    {
+        var admin = (await host.LoadUser(await host.SignUp()))!;
+        const string bad = "ann at example.com";
+
+        await Assert.ThrowsAsync<Application.Common.Exceptions.ValidationException>(() => host.SignUp(bad));
+        await Assert.ThrowsAsync<Application.Common.Exceptions.ValidationException>(() => host.Send(new UserSignUpWithPlanCommand
+        {
+            FirstName = "Bo", LastName = "Ng", Email = bad, Password = "secret-1"
+        }));
+        await Assert.ThrowsAsync<Application.Common.Exceptions.ValidationException>(() => host.Send(new AddUserCommand
+        {
+            FirstName = "Bo", LastName = "Ng", Email = bad, AdminUserId = admin.Id, OrgId = admin.Organisation.Id
+        }));
+        await Assert.ThrowsAsync<Application.Common.Exceptions.ValidationException>(() => host.Send(new AddClient
+        {
+            OrgId = admin.Organisation.Id, UserId = admin.Id, OrganisationName = "Beta", ContactFirstName = "Bo", ContactLastName = "Ng", ContactEmail = bad
+        }));
+        Assert.Equal(1, await host.With(uow => uow.GetRepository<User>().Count()));
     }
 
     [Fact]

@@ -52,7 +52,7 @@ namespace LANBERO.Application.Web.Common.Events.Handlers
 
             var email = new Domain.Services.Email.EmailMessage()
             {
-                PlainTextEmail = "Account activation required",
+                PlainTextEmail = "Password reset request",
                 Recipient = @event.EmailAddress ,
                 RecipientName = @event.FullName ?? "",
                 SenderEmail = "info@portal-mail.example",

@@ -48,8 +48,9 @@ public class AddClient : OrganisationRequest, IRequest<ClientDTO>
             clientOrganisation.SetParentOrganisation(parentOrganisation);
             // The API key is a generated 240-character code with no prefix.
             clientOrganisation.SetApiKey(CodeGeneratorUtility.GetCode(null,240, true, 3));
-            // The Value of the EmailAddress result is used without checking it.
+            // A malformed contact email is refused before the admin user is built.
             var emailAddress = EmailAddress.Create(request.ContactEmail);
+            if (!emailAddress.IsSuccess) throw new Application.Common.Exceptions.ValidationException(emailAddress.Error!);
             var user = new User(request.ContactFirstName, request.ContactLastName, emailAddress.Value, clientOrganisation);
             clientOrganisation.SetAdminUser(user);
             // The plain password is never stored; only its BCrypt hash goes into the account, and

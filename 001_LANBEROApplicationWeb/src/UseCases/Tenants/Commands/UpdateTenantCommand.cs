@@ -55,15 +55,19 @@ namespace LANBERO.Application.Web.UseCases.Tenants.Commands
             RuleFor(x => x.Tenant.Admin)
                 .NotNull();
 
-            // Both name parts are required so the fallback name never has blank pieces.
+            // Both name parts are required so the fallback name never has blank pieces; they are
+            // read only when the admin is present, so a missing admin fails the rule above.
             RuleFor(x => x.Tenant.Admin.FirstName)
-                .NotEmpty();
+                .NotEmpty()
+                .When(x => x.Tenant.Admin != null);
 
             RuleFor(x => x.Tenant.Admin.LastName)
-                .NotEmpty();
+                .NotEmpty()
+                .When(x => x.Tenant.Admin != null);
 
             RuleFor(x => x.Tenant.Admin.Email)
-                .NotEmpty();
+                .NotEmpty()
+                .When(x => x.Tenant.Admin != null);
         }
     }
 }

@@ -58,9 +58,12 @@ public class AddUserCommand : OrganisationRequest, IRequest<Guid>
             var org = await organisationRepository
                 .SingleAsync(x => x.Admins.Any(x => x.Admin.Id == request.AdminUserId && x.Admin.Organisation.Id == request.OrgId));
             
-            // The email goes through the EmailAddress value object before the user is built.
+            // The email goes through the EmailAddress value object before the user is built; a
+            // malformed one is refused.
+            var emailAddress = EmailAddress.Create(request.Email);
+            if (!emailAddress.IsSuccess) throw new Application.Common.Exceptions.ValidationException(emailAddress.Error!);
             var user = new User(request.FirstName, request.LastName, 
-                EmailAddress.Create(request.Email).Value, org!);
+                emailAddress.Value, org!);
             
             // A caller-supplied id is used only when it is present and not empty. Otherwise the
             // user keeps the id the entity assigns.

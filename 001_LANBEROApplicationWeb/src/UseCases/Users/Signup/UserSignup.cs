@@ -44,9 +44,10 @@ public class UserSignup: IRequest<Guid>
                 // constructor.
                 var organisation = new UserOrganisation(GetOrganisationName(request), new List<User>());
 
-                // The email result's Value is used without a failure check; the validator checks
-                // only emptiness and length.
+                // The validator checks only emptiness and length, so a malformed email is refused
+                // here.
                 var emailResult = EmailAddress.Create(request.Email);
+                if (!emailResult.IsSuccess) throw new Application.Common.Exceptions.ValidationException(emailResult.Error!);
 
                 var user = new User(request.FirstName, request.LastName, emailResult.Value, organisation);
                 organisation.SetAdminUser(user);

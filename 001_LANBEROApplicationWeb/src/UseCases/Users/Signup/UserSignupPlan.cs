@@ -47,6 +47,7 @@ public class UserSignUpWithPlanCommand : IRequest<UserToken>
                 var organisation = new UserOrganisation(GetOrganisationName(request), new List<User>());
 
                 var emailResult = EmailAddress.Create(request.Email);
+                if (!emailResult.IsSuccess) throw new Application.Common.Exceptions.ValidationException(emailResult.Error!);
 
                 var user = new User(request.FirstName, request.LastName, emailResult.Value, organisation);
                 organisation.SetAdminUser(user);
