@@ -6,6 +6,7 @@ using LANBERO.Domain.Web.Entities.PlanAggregate;
 using LANBERO.Domain.Web.Entities.RoleAggregate;
 using LANBERO.Domain.Web.Entities.UserAggregate;
 using LANBERO.Shared.Enums;
+using LANBERO.SQL.Persistence.Web.Common;
 
 namespace LANBERO.Tests;
 
@@ -64,6 +65,15 @@ public class PersistenceTests : IDisposable
             return (await uow.SaveChangesAsync()).Value;
         });
         Assert.Equal(0, await CountPlans());
+    }
+
+    [Fact]
+    public async Task The_generic_and_the_entity_repository_of_one_entity_are_cached_apart()
+    {
+        var (generic, repository) = await host.With(uow => Task.FromResult((uow.GetGenericRepository<Plan>(), uow.GetRepository<Plan>())));
+
+        Assert.IsType<GenericRepository<Plan>>(generic);
+        Assert.IsType<Repository<Plan>>(repository);
     }
 
     [Fact]

@@ -55,10 +55,9 @@ public class UnitOfWork(DbContextBase dbContext) : IUnitOfWork
     {
         _repositories ??= [];
 
-        // The cache key is the simple type name, shared with GetRepository. Whichever of the two
-        // methods runs first for a name decides which repository class is cached, and the other
-        // method's cast then depends on it.
-        var type = typeof(TEntity).Name;
+        // The cache key is the closed repository type, so this cache entry is apart from
+        // GetRepository's and from entities of the same simple name.
+        var type = typeof(GenericRepository<TEntity>);
 
         if (!_repositories.ContainsKey(type))
         {
@@ -92,7 +91,7 @@ public class UnitOfWork(DbContextBase dbContext) : IUnitOfWork
 
         _repositories ??= [];
 
-        var type = typeof(TEntity).Name;
+        var type = typeof(Repository<>).MakeGenericType(typeof(TEntity));
 
         if (!_repositories.ContainsKey(type))
         {

@@ -26,7 +26,7 @@ public class UserConfiguration : EntityTypeConfiguration<User>
         builder.HasOne(p => p.Organisation).WithMany(o => o.Users);
         builder.HasOne(o => o.UserAccount)
             .WithOne();
-        builder.HasMany(m => m.UserGroups).WithOne();
+        builder.HasMany(m => m.UserGroups).WithOne(m => m.User);
         builder.HasIndex(i => i.FirstName);
         builder.HasIndex(i => i.LastName);
         // The composite index serves searches on both names together; the single-column indexes
