@@ -61,10 +61,8 @@ public class UnitOfWork(DbContextBase dbContext) : IUnitOfWork
 
         if (!_repositories.ContainsKey(type))
         {
-            var repositoryType = typeof(GenericRepository<>);
-
             var repositoryInstance =
-                Activator.CreateInstance(repositoryType.MakeGenericType(typeof(TEntity)), _context);
+                Activator.CreateInstance(type, _context);
 
             _repositories.Add(type, repositoryInstance);
         }
@@ -95,10 +93,8 @@ public class UnitOfWork(DbContextBase dbContext) : IUnitOfWork
 
         if (!_repositories.ContainsKey(type))
         {
-            var repositoryType = typeof(Repository<>);
-
             var repositoryInstance =
-                Activator.CreateInstance(repositoryType.MakeGenericType(typeof(TEntity)), _context);
+                Activator.CreateInstance(type, _context);
 
             _repositories.Add(type, repositoryInstance);
         }
