@@ -160,5 +160,5 @@ public class Repository<T> : IRepository<T> where T : IntegrationEntity
     public async Task<IEnumerable<T>> Find(Expression<Func<T, bool>> predicate) => 
         await _dbSet!.Where(predicate).ToListAsync();
 
-    public DbSet<T> GetBbSet() => _dbSet!;
+    public DbSet<T> GetDbSet() => _dbSet!;
 }

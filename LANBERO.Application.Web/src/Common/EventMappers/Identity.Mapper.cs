@@ -32,37 +32,37 @@ namespace LANBERO.Application.Web.Common.EventMappers
             // handlers send to the values as they were then.
             return domainEvent switch
             {
-                OrganisationCreatedEvent vd 
+                OrganisationCreatedEvent @event 
                     => new OrganisationCreatedIntegrationEvent
                        (
-                            vd.Organisation.Id,
-                            vd.Organisation.Admins.FirstOrDefault()?.Admin.FirstName + " " + vd.Organisation.Admins.FirstOrDefault()?.Admin.LastName,
-                            vd.Organisation.Name ?? "", 
-                            vd.Organisation.Admins.FirstOrDefault()?.Admin.EmailAddress.Address ?? "",
-                            vd.Organisation.Admins.FirstOrDefault()?.Admin.UserAccount?.ActivationCode ?? ""
+                            @event.Organisation.Id,
+                            @event.Organisation.Admins.FirstOrDefault()?.Admin.FirstName + " " + @event.Organisation.Admins.FirstOrDefault()?.Admin.LastName,
+                            @event.Organisation.Name ?? "", 
+                            @event.Organisation.Admins.FirstOrDefault()?.Admin.EmailAddress.Address ?? "",
+                            @event.Organisation.Admins.FirstOrDefault()?.Admin.UserAccount?.ActivationCode ?? ""
                        ),
-                UserFileImportCreatedEvent vd => new UserImportFileIntegrationEvent(vd.UserFileImport.Id),
-                UserCreatedEvent vd => new UserCreatedIntegrationEvent
+                UserFileImportCreatedEvent @event => new UserImportFileIntegrationEvent(@event.UserFileImport.Id),
+                UserCreatedEvent @event => new UserCreatedIntegrationEvent
                 (
-                    vd.User.Id, 
-                    vd.User.FirstName + " " + vd.User.LastName, 
-                    vd.User.Organisation.Name ?? "", 
-                    vd.User.EmailAddress.Address ?? "",
-                    vd.User.UserAccount?.ActivationCode ?? ""
+                    @event.User.Id, 
+                    @event.User.FirstName + " " + @event.User.LastName, 
+                    @event.User.Organisation.Name ?? "", 
+                    @event.User.EmailAddress.Address ?? "",
+                    @event.User.UserAccount?.ActivationCode ?? ""
                 ),
-                ResetCodeGeneratedEvent vd => new ResetCodeGeneratedIntegrationEvent
+                ResetCodeGeneratedEvent @event => new ResetCodeGeneratedIntegrationEvent
                 (
-                    vd.User.Id, 
-                    vd.ResetCode,
-                    vd.User.FirstName + " " + vd.User.LastName, 
-                    vd.User.EmailAddress.Address ?? ""
+                    @event.User.Id, 
+                    @event.ResetCode,
+                    @event.User.FirstName + " " + @event.User.LastName, 
+                    @event.User.EmailAddress.Address ?? ""
 
                 ),
-                SendOTPEvent vd => new SendOTPIntegrationEvent(vd.UserId),
-                SubscriptionCompletedEvent vd => new SubscriptionCompletedIntegrationEvent(
-                    vd.UserId,
-                    vd.SubscriptionId,
-                    vd.InvoiceId),
+                SendOTPEvent @event => new SendOTPIntegrationEvent(@event.UserId),
+                SubscriptionCompletedEvent @event => new SubscriptionCompletedIntegrationEvent(
+                    @event.UserId,
+                    @event.SubscriptionId,
+                    @event.InvoiceId),
                 _ => new EmptyEvent()
             };
         }

@@ -21,7 +21,7 @@ public class TenantsProfile :  Profile
             .ForMember(dest => dest.SubscriptionFees, opt => opt.MapFrom(src => src.Subscription != null ?src.Subscription.Plan.MonthlyPrice.Amount:0))
             .ForMember(dest => dest.BillingCycle, opt => opt.MapFrom(src => src.Subscription != null ?src.Subscription.BillingCycle: BillingCycle.Monthly))
             .ForMember(dest => dest.PlanName, opt => opt.MapFrom(src => src.Subscription.Plan.Name))
-            .ForMember(dest => dest.Admin, opt => opt.MapFrom(src =>GetAdmin2(src)))
+            .ForMember(dest => dest.Admin, opt => opt.MapFrom(src =>GetAdminUser(src)))
             .ForMember(dest => dest.ExternalId, opt => opt.MapFrom(src =>src.ExternalUserId))
             .ForMember(dest => dest.CreatedOn, opt => opt.MapFrom(src =>src.CreatedOn));
     }
@@ -29,7 +29,7 @@ public class TenantsProfile :  Profile
     /// <summary>
     /// Returns the User entity, so AutoMapper maps it to the Admin member through its own map.
     /// </summary>
-    private static User? GetAdmin2(UserOrganisation organisation)
+    private static User? GetAdminUser(UserOrganisation organisation)
     {
         if (organisation.Admins != null && organisation.Admins.Count > 0)
         {

@@ -24,7 +24,7 @@ namespace LANBERO.Application.Web.Common.Events.Handlers
 
         public async Task HandleAsync(SubscriptionCompletedIntegrationEvent @event)
         {
-            var Section = emailSender.GenerateSection
+            var section = emailSender.GenerateSection
             (
                 new string[] { "Your account creation has completed successfully, you can login to start using the portal" }
             );
@@ -52,7 +52,7 @@ namespace LANBERO.Application.Web.Common.Events.Handlers
                 email.Subject,
                 email.PlainTextEmail,
                 true,
-                Section
+                section
             );
 
             // The send result is discarded, so a failed delivery leaves no trace in this handler.

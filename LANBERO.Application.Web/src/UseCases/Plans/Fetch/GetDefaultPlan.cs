@@ -27,8 +27,8 @@ namespace LANBERO.Application.Web.UseCases.Plans.Fetch
                 // lookup.
                 var baseSpecification = GenericSpecification<Plan>.Build(x => x.IsPublic == false && x.MonthlyPrice.Amount == 0)
                                         .AddIncludes(nameof(Plan.PlanFeatures) + "." + nameof(PlanFeature.FeatureType));
-                var banner = await repository.SingleAsync(baseSpecification);
-                var dto = mapper.Map<PlanDTO>(banner);
+                var plan = await repository.SingleAsync(baseSpecification);
+                var dto = mapper.Map<PlanDTO>(plan);
                 return dto;
             }
         }

@@ -70,9 +70,9 @@ public class AddSubscription : IRequest<Guid>
     }
 }
 
-public class AdSubscriptionValidation : AbstractValidator<AddSubscription>
+public class AddSubscriptionValidation : AbstractValidator<AddSubscription>
 {
-    public AdSubscriptionValidation()
+    public AddSubscriptionValidation()
     {
         RuleFor(x => x.UserOrganisation).NotNull();
         RuleFor(x => x.PlanId).NotEmpty();

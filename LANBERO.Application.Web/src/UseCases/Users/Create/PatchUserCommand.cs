@@ -51,10 +51,10 @@ public class PatchUserCommand : OrganisationRequest, IRequest
             if (request.UserDto.Roles != null)
             {
 	            // remove redundant roles
-	            var removedRoles = existingUser.UserRoles.Where(x => request.UserDto.Roles.Any(y => y == x.Role.Name)).ToList();
-	            // removedRoles holds the mappings whose role name is in the request. Every other
+	            var keptRoles = existingUser.UserRoles.Where(x => request.UserDto.Roles.Any(y => y == x.Role.Name)).ToList();
+	            // keptRoles holds the mappings whose role name is in the request. Every other
 	            // existing mapping lands here and is deleted.
-	            var redundantRoles = existingUser.UserRoles.Except(removedRoles).ToList();
+	            var redundantRoles = existingUser.UserRoles.Except(keptRoles).ToList();
 	            // Only names with no existing mapping are added, so repeated requests do not
 	            // duplicate roles. A null Roles list leaves roles untouched, while an empty list
 	            // removes them all.

@@ -32,10 +32,10 @@ public class GetPaymentSummaryQuery : IRequest<PaymentSummaryResponse>
 
             // Requiring both ids stops one organisation from reading another's subscription
             // through a known session id.
-            var ss = new GenericSpecification<Subscription>(x=>x.Organisation.Id == request.OrgId && x.Id == request.SessionId);
-            ss.AddIncludes(["Plan", "CurrentPlanHistory"]);
+            var spec = new GenericSpecification<Subscription>(x=>x.Organisation.Id == request.OrgId && x.Id == request.SessionId);
+            spec.AddIncludes(["Plan", "CurrentPlanHistory"]);
 
-            var subscription = await repository.SingleAsync(ss) ?? throw new Exception("No subscription found");
+            var subscription = await repository.SingleAsync(spec) ?? throw new Exception("No subscription found");
 
             return new PaymentSummaryResponse()
             {

@@ -99,7 +99,7 @@ public class SelectPlanCommand : IRequest<Guid>
                 subscription.CurrentPlanHistory.SetBillingCycle(billingCycle);
                 subscription.SetBillingCycle(billingCycle);
                 // Yearly price is used for every cycle other than Monthly.
-                subscription.CurrentPlanHistory.SetModey(billingCycle == BillingCycle.Monthly ? subscription.Plan.MonthlyPrice : subscription.Plan.YearlyPrice);
+                subscription.CurrentPlanHistory.SetMoney(billingCycle == BillingCycle.Monthly ? subscription.Plan.MonthlyPrice : subscription.Plan.YearlyPrice);
                 unitOfWork.GetRepository<PlanHistory>().Update(subscription.CurrentPlanHistory);
                 return;
             }
@@ -110,17 +110,17 @@ public class SelectPlanCommand : IRequest<Guid>
                 unitOfWork.GetRepository<PlanHistory>().Update(subscription.CurrentPlanHistory);
             }
 
-            var p = new PlanHistory(DateTimeOffset.UtcNow, subscription, subscription.Plan, subscription.Plan.MonthlyPrice, billingCycle);
+            var planHistory = new PlanHistory(DateTimeOffset.UtcNow, subscription, subscription.Plan, subscription.Plan.MonthlyPrice, billingCycle);
 
             // Renewal follows the subscription's start day; for example, a start on the 31st gives
             // renewal day 31.
-            p.SetRenewalDay(subscription.StartDate.Day);
+            planHistory.SetRenewalDay(subscription.StartDate.Day);
             // This replaces the monthly price given to the constructor when the cycle is not
             // Monthly.
-            p.SetModey(billingCycle == BillingCycle.Monthly ? subscription.Plan.MonthlyPrice : subscription.Plan.YearlyPrice);
+            planHistory.SetMoney(billingCycle == BillingCycle.Monthly ? subscription.Plan.MonthlyPrice : subscription.Plan.YearlyPrice);
 
-            subscription.SetActivePlanHistory(p);
-            await unitOfWork.GetRepository<PlanHistory>().Add(p);
+            subscription.SetActivePlanHistory(planHistory);
+            await unitOfWork.GetRepository<PlanHistory>().Add(planHistory);
 
         }
     }

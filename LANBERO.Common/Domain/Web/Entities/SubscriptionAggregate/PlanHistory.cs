@@ -39,7 +39,7 @@ public class PlanHistory : IntegrationEntity
 
     public void EndPlan() => EndDate = DateTimeOffset.UtcNow;
 
-    public void SetModey(Money money) => Money = money.Copy();
+    public void SetMoney(Money money) => Money = money.Copy();
 
     public void SetBillingCycle(BillingCycle billingCycle) => BillingCycle = billingCycle;
 

@@ -23,9 +23,9 @@ namespace LANBERO.Application.Web.UseCases.PaymentConfigUseCase.Commands.AddConf
 
             protected async override Task<PaymentGateway> HandleRequest(AddConfigCommand request, CancellationToken cancellationToken)
             {
-                var x = paymentGatewayMapper.Map(request.PaymentGateway);
+                var paymentConfig = paymentGatewayMapper.Map(request.PaymentGateway);
 
-                await repository.Add(x);
+                await repository.Add(paymentConfig);
 
                 await ResultExtensions.For(Result.GetResult, unitOfWork);
 

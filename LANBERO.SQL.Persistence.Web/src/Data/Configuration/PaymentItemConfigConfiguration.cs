@@ -5,7 +5,7 @@ using LANBERO.Domain.Web.Entities.UserAggregate;
 
 namespace LANBERO.SQL.Persistence.Web.Data.Configuration;
 
-public class PatmentItemConfigConfiguration : EntityTypeConfiguration<PaymentItemConfig>
+public class PaymentItemConfigConfiguration : EntityTypeConfiguration<PaymentItemConfig>
 {
     public override void Configure(EntityTypeBuilder<PaymentItemConfig> builder)
     {
