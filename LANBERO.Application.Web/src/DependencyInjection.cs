@@ -57,7 +57,7 @@ public static class DependencyInjection
         // argument is found.
         var integrationType = typeof(IIntegrationEventHandler<>);
         var types = Assembly.GetExecutingAssembly().GetTypes()
-            .Where(x => x.GetInterface(integrationType.Name.ToString()) != null).ToList();
+            .Where(x => x.GetInterface(integrationType.Name) != null).ToList();
 
         foreach (var type in types)
         {
@@ -67,7 +67,7 @@ public static class DependencyInjection
         // This query is the same as the one above: each handler is also registered under its
         // closed handler interface.
         var handlers = Assembly.GetExecutingAssembly().GetTypes()
-            .Where(x => x.GetInterface(integrationType.Name.ToString()) != null).ToList();
+            .Where(x => x.GetInterface(integrationType.Name) != null).ToList();
 
         foreach (var type in handlers)
         {

@@ -33,8 +33,7 @@ public class TenantsProfile :  Profile
     {
         if (organisation.Admins != null && organisation.Admins.Count > 0)
         {
-            var admin = organisation.Admins.First().Admin;
-            return admin;
+            return organisation.Admins.First().Admin;
 
         }
         return null;

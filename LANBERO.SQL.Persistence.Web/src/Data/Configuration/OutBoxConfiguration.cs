@@ -14,8 +14,7 @@ public class OutBoxConfiguration : IEntityTypeConfiguration<IntegrationOutBox>
 
     public static void ConfigureEntity<T>(EntityTypeBuilder<T> builder) where T : IntegrationOutBox
     {
-        // The boxing cast lets the key lambda compile whatever type Id has.
-        builder.HasKey(k => (object)k.Id);
+        builder.HasKey(k => k.Id);
         builder.Property(p => p.CreatedOn)
             .HasColumnType("datetimeoffset(3)");
 
@@ -37,9 +36,9 @@ public class OutBoxConfiguration : IEntityTypeConfiguration<IntegrationOutBox>
             .IsRequired();
         // The composite index serves lookups filtering on both Attempts and Completed.
         builder.HasIndex(i => new {i.Attempts, i.Completed});
-        builder.HasIndex(i => (object)i.Attempts); 
-        builder.HasIndex(i => (object)i.Completed); 
-        builder.HasIndex(i => (object)i.LastAttemptOn);
+        builder.HasIndex(i => i.Attempts); 
+        builder.HasIndex(i => i.Completed); 
+        builder.HasIndex(i => i.LastAttemptOn);
         builder.ToTable("OutBoxIntegrationEvents");
     }
 }

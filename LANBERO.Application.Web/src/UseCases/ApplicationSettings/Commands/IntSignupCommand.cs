@@ -36,8 +36,7 @@ namespace LANBERO.Application.Web.UseCases.ApplicationSettings.Commands
                     {
                         // ChangeType throws when the stored text cannot be converted to the
                         // property's type, for example a non-numeric value for an int property.
-                        object convertedValue = Convert.ChangeType(setting.Value, property.PropertyType);
-                        property.SetValue(signUpSetting, convertedValue);
+                        property.SetValue(signUpSetting, Convert.ChangeType(setting.Value, property.PropertyType));
                     }
                 }
 
@@ -45,7 +44,6 @@ namespace LANBERO.Application.Web.UseCases.ApplicationSettings.Commands
                 {
                     ("view", signUpSetting.SignUpView??"")
                 };
-                var time = DateTime.UtcNow;
                 // The token is valid for 360 seconds, six minutes; the same value sets the expiry
                 // time and is returned with the token.
                 var seconds = 360;
@@ -53,7 +51,7 @@ namespace LANBERO.Application.Web.UseCases.ApplicationSettings.Commands
                 return UserToken.Create(JwtTokenUtility.GenerateToken(new TokenGenerateContext
                 {
                     Config = jwtConfig,
-                    Expiry = time.AddSeconds(seconds),
+                    Expiry = DateTime.UtcNow.AddSeconds(seconds),
                     Name = "",
                     Subject = Guid.NewGuid().ToString(),
                     ExpirySeconds = seconds,

@@ -28,8 +28,7 @@ namespace LANBERO.Application.Web.UseCases.Plans.Fetch
                 var baseSpecification = GenericSpecification<Plan>.Build(x => x.IsPublic == false && x.MonthlyPrice.Amount == 0)
                                         .AddIncludes(nameof(Plan.PlanFeatures) + "." + nameof(PlanFeature.FeatureType));
                 var plan = await repository.SingleAsync(baseSpecification);
-                var dto = mapper.Map<PlanDTO>(plan);
-                return dto;
+                return mapper.Map<PlanDTO>(plan);
             }
         }
     }

@@ -36,8 +36,7 @@ namespace LANBERO.Application.Web.UseCases.Plans.Fetch
                 IQueryable<PlanDTO> projections = repository.GetQuery(baseSpecification).ProjectTo<PlanDTO>(mapper.ConfigurationProvider);
                 // Page number and size come from the request and are checked by the paginated
                 // request validator.
-                var result = await projections.PaginatedListAsync(request.PageNumber, request.PageSize);
-                return result;
+                return await projections.PaginatedListAsync(request.PageNumber, request.PageSize);
             }
         }
 

@@ -40,8 +40,7 @@ namespace LANBERO.Application.Web.UseCases.Plans.Queries
                         // The type must have a public constructor taking the item's Id and Name in
                         // this order, or Activator.CreateInstance throws and the whole request
                         // fails.
-                        object[] arguments = new object[] { item.Id, item.Name };
-                        var instance = Activator.CreateInstance(type, arguments); 
+                        var instance = Activator.CreateInstance(type, item.Id, item.Name);
                         // Instances that do not derive from FeatureType are dropped rather than
                         // cast.
                         if(instance is FeatureType featureType)

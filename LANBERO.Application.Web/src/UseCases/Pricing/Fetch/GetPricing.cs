@@ -29,9 +29,7 @@ public class GetPricingQuery : IRequest<PricingDTO>
             Plan? plan = await repository.SingleAsync(new PlanSpecification(request.PlanId));
 
             // A missing plan surfaces as NotFoundException rather than a null result.
-            PricingDTO? result = plan != null ? mapper.Map<PricingDTO>(plan) : throw new NotFoundException();
-
-            return result;
+            return plan != null ? mapper.Map<PricingDTO>(plan) : throw new NotFoundException();
         }
     }
 }

@@ -44,8 +44,7 @@ public class GetPricingsQuery : IRequest<PaginatedList<PricingDTO>>
                 // is left out of every plan.
                 if (ft is null) continue;
 
-                object?[]? args = { typeItem.Id, typeItem.Name };
-                if (Activator.CreateInstance(ft, args) is FeatureType instance)
+                if (Activator.CreateInstance(ft, typeItem.Id, typeItem.Name) is FeatureType instance)
                 {
                     featureTypes.Add(instance);
                 }

@@ -33,8 +33,7 @@ namespace LANBERO.Application.Web.UseCases.Subscriptions.Fetch
                 .SetNoTracking()
                 .AddOrderByDesc(x => x.CreatedOn);
                 // Always returns the first page of 24, whatever paging the request might carry.
-                var result = await repository.GetQuery(specification).ProjectTo<InvoiceResponse>(mapper.ConfigurationProvider).PaginatedListAsync(1, 24);
-                return result;
+                return await repository.GetQuery(specification).ProjectTo<InvoiceResponse>(mapper.ConfigurationProvider).PaginatedListAsync(1, 24);
             }
         }
     }

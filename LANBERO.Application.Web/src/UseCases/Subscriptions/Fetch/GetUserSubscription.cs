@@ -36,9 +36,7 @@ public class GetUserSubscriptionQuery : OrganisationRequest, IRequest<Subscripti
             // Fails the request when no subscription matches instead of mapping a null.
             Guard.Against.Null(subscription);
 
-            SubscriptionDTO? result = mapper.Map<SubscriptionDTO>(subscription);
-
-            return result;
+            return mapper.Map<SubscriptionDTO>(subscription);
         }
     }
 }

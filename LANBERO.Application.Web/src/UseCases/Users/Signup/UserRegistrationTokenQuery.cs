@@ -35,7 +35,7 @@ public class UserRegistrationTokenQuery: IRequest<UserToken>
 
             (string, string)[] claims = [("group", $"{user.Organisation.Id}"), ("access", "subscription")];
 
-            return authentication.GetJwtToken(new JWTTokenHelper.JwtConfig() { Audience = "LANBERO", Issuer = "LANBERO Solutions", JwtKey = jwtConfigProvider.GetSigningKey() }, claims.ToArray()).Value;
+            return authentication.GetJwtToken(new JWTTokenHelper.JwtConfig() { Audience = "LANBERO", Issuer = "LANBERO Solutions", JwtKey = jwtConfigProvider.GetSigningKey() }, claims).Value;
 
         }
     }

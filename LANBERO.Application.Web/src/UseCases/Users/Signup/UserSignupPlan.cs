@@ -76,7 +76,7 @@ public class UserSignUpWithPlanCommand : IRequest<UserToken>
 
                 (string, string)[] claims = [("group", $"{organisation.Id}"), ("access", "subscription")];
 
-                return authentication.GetJwtToken(new JWTTokenHelper.JwtConfig() { Audience = "LANBERO", Issuer = "LANBERO Solutions", JwtKey = jwtConfigProvider.GetSigningKey()}, claims.ToArray()).Value;
+                return authentication.GetJwtToken(new JWTTokenHelper.JwtConfig() { Audience = "LANBERO", Issuer = "LANBERO Solutions", JwtKey = jwtConfigProvider.GetSigningKey()}, claims).Value;
 
             }
             catch

@@ -138,11 +138,7 @@ namespace LANBERO.Application.Web.UseCases.Payments.Stripe.Commands
 
             private static int ConvertDecimalToInt(decimal value)
             {
-                decimal roundedValue = Math.Round(value, 2);
-
-                decimal scaledValue = roundedValue * 100;
-
-                return (int)scaledValue;
+                return (int)(Math.Round(value, 2) * 100);
             }
         }
     }
